@@ -84,7 +84,7 @@ public class LevelElement : MonoBehaviour
 			}
 			
 			// If Element is Button and Polarity Matches
-			if( Type == "button" && (Polarity == _Robot.RobotPolarity || Polarity == Robot.Polarity.None))
+			if( Type == "button" && (Polarity == _Robot.RobotPolarity || Polarity == Robot.Polarity.Any))
 			{
 				//Change sprite to its alternate
 				m_spriteRenderer.sprite = m_altSprite;
