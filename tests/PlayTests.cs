@@ -159,7 +159,29 @@ public class PlayTests
         {
             screen += player.Do("hold LeftArrow 10", "wait 30");
         }
-        Assert.Contains("button \"Great!\"", screen);
+        Assert.Contains("button \"TANK'\\S, THAT WAS IT :)\"", screen);
+        Assert.Contains("texture \"star\"", screen);
+        Assert.Contains("label \"Studio Example\"", player.Do("click CONTINUE", "wait 60", "wait"));
+        Assert.Contains("texture \"firstbuild\"", player.Do("click PLAY", "wait 150"));
+    }
+
+    [Fact]
+    public void CornerButtonsSelectTheirRobotAndLeaveTheOtherWithTheStation()
+    {
+        Player player = Play.ToPlay();
+        GameObject blue = Play.Find("RobotBlue"), red = Play.Find("RobotRed");
+        string screen = player.Do("click redpressed", "wait 40");
+        Assert.Contains("button \"red\"", screen);
+        Assert.Contains("button \"bluepressed\"", screen);
+        Assert.Equal(0, red.transform.position.x, 1);
+        Vector3 left = blue.transform.position;
+        player.Run("hold LeftArrow 10");
+        Assert.NotEqual(left.x, blue.transform.position.x, 1);
+        Assert.Equal(left.magnitude, blue.transform.position.magnitude, 2);
+
+        Assert.Contains("button \"blue\"", player.Do("click bluepressed", "wait 40"));
+        Assert.Equal(0, blue.transform.position.x, 1);
+        Assert.True(blue.transform.position.y > 0);
     }
 
     [Fact]

@@ -274,7 +274,7 @@ public class MainLogic : MonoBehaviour
 	{
 		SoundManager.GetInstance().PlaySound( "WinSound" );
 
-		TextAsset textAsset = Resources.Load<TextAsset>("levels/level" + global::Level.LevelIndex);
+		TextAsset textAsset = Resources.Load<TextAsset>("levels/level" + (global::Level.LevelIndex + 1));
 
 		if (textAsset != null)
 		{
@@ -341,8 +341,10 @@ public class MainLogic : MonoBehaviour
 		int c = 0;
 		foreach( Robot r in Robots )
 		{
-			if( r != null && !r.Disabled && character == "" + r.RobotPolarity )
+			if( r != null && !r.Disabled && character == ("" + r.RobotPolarity).ToLower() )
 			{
+				if( SelectedRobot != null )
+					SelectedRobot.transform.parent = Level.transform;
 				m_nSelectedRobot = c;
 				m_bTurning = true;
 				m_fTargetAngle = Mathf.Rad2Deg * Mathf.Atan2(SelectedRobot.transform.position.x, SelectedRobot.transform.position.y);
