@@ -21,6 +21,17 @@ public class PlayTests
         return player;
     }
 
+    /// <summary>
+    /// A robot left behind goes round with the station as the selected one walks, at the same distance from the centre.
+    /// </summary>
+    private static void AssertTurnsWithTheStation(Player player, GameObject robot)
+    {
+        Vector3 left = robot.transform.position;
+        player.Run("hold LeftArrow 10");
+        Assert.NotEqual(left.x, robot.transform.position.x, 1);
+        Assert.Equal(left.magnitude, robot.transform.position.magnitude, 2);
+    }
+
     private static LevelElement Door()
     {
         return Play.Find("Level").GetComponentsInChildren<LevelElement>().Single(e => e.Type == "door");
@@ -79,10 +90,7 @@ public class PlayTests
         Assert.Contains("button \"bluepressed\"", screen);
         Assert.Equal(0, red.transform.position.x, 1);
         Assert.Same(Play.Find("Level").transform, blue.transform.parent);
-        Vector3 left = blue.transform.position;
-        player.Run("hold LeftArrow 10");
-        Assert.NotEqual(left.x, blue.transform.position.x, 1);
-        Assert.Equal(left.magnitude, blue.transform.position.magnitude, 2);
+        AssertTurnsWithTheStation(player, blue);
     }
 
     [Fact]
@@ -174,10 +182,7 @@ public class PlayTests
         Assert.Contains("button \"red\"", screen);
         Assert.Contains("button \"bluepressed\"", screen);
         Assert.Equal(0, red.transform.position.x, 1);
-        Vector3 left = blue.transform.position;
-        player.Run("hold LeftArrow 10");
-        Assert.NotEqual(left.x, blue.transform.position.x, 1);
-        Assert.Equal(left.magnitude, blue.transform.position.magnitude, 2);
+        AssertTurnsWithTheStation(player, blue);
 
         Assert.Contains("button \"blue\"", player.Do("click bluepressed", "wait 40"));
         Assert.Equal(0, blue.transform.position.x, 1);

@@ -12,7 +12,7 @@ namespace UnityEngine
 
         internal static List<GameObject> s_objects = new List<GameObject>();
         internal static List<MonoBehaviour> s_behaviours = new List<MonoBehaviour>();
-        internal static List<KeyValuePair<float, KeyValuePair<MonoBehaviour, string>>> s_invokes = new List<KeyValuePair<float, KeyValuePair<MonoBehaviour, string>>>();
+        internal static List<Invocation> s_invokes = new List<Invocation>();
         internal static HashSet<GameObject> s_destroy = new HashSet<GameObject>();
         internal static List<GuiItem> s_drawing = new List<GuiItem>();
         internal static HashSet<KeyCode> s_keysDown = new HashSet<KeyCode>(), s_keysHeld = new HashSet<KeyCode>();
@@ -103,12 +103,12 @@ namespace UnityEngine
             {
                 Send(b, "Update");
             }
-            foreach (var invoke in s_invokes.ToArray())
+            foreach (Invocation invoke in s_invokes.ToArray())
             {
-                if (invoke.Key <= Time.time + 1e-4f)
+                if (invoke.Due <= Time.time + 1e-4f)
                 {
                     s_invokes.Remove(invoke);
-                    Send(invoke.Value.Key, invoke.Value.Value);
+                    Send(invoke.Target, invoke.Method);
                 }
             }
             s_drawing = new List<GuiItem>();
@@ -278,6 +278,16 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>
+    /// A call that MonoBehaviour.Invoke put off until a time.
+    /// </summary>
+    internal class Invocation
+    {
+        public float Due;
+        public MonoBehaviour Target;
+        public string Method;
+    }
+
     public static class Time
     {
         public static float time;
@@ -333,9 +343,10 @@ namespace UnityEngine
             {
                 foreach (GameObject go in Engine.s_objects)
                 {
-                    if (go.name == "Main Camera" && go.GetComponent<Camera>() != null)
+                    Camera camera = go.GetComponent<Camera>();
+                    if (go.name == "Main Camera" && camera != null)
                     {
-                        return go.GetComponent<Camera>();
+                        return camera;
                     }
                 }
                 return null;

@@ -159,7 +159,7 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time)
         {
-            Engine.s_invokes.Add(new KeyValuePair<float, KeyValuePair<MonoBehaviour, string>>(Time.time + time, new KeyValuePair<MonoBehaviour, string>(this, methodName)));
+            Engine.s_invokes.Add(new Invocation { Due = Time.time + time, Target = this, Method = methodName });
         }
     }
 
