@@ -53,6 +53,10 @@ public class PlayTests
 
         player = Play.ToBuild();
         Assert.Contains("texture \"firstplay\"", player.Do("press Space", "wait"));
+
+        player = Play.ToBuild();
+        Level.LevelIndex = 2;
+        Assert.Contains("button \"redpressed\"", player.Do("press Space", "wait"));
     }
 
     [Fact]

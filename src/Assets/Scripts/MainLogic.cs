@@ -89,8 +89,7 @@ public class MainLogic : MonoBehaviour
 			if( Input.GetKeyDown(KeyCode.Space) )
 				StartPlaying();
 		}
-
-	    if ( CurrentState == GameState.Play)
+	    else if ( CurrentState == GameState.Play)
 		{
 			Physics2D.gravity = -SelectedRobot.transform.position.normalized * 5;
 
