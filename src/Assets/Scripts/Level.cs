@@ -50,15 +50,15 @@ public class Level : MonoBehaviour
 
         XmlNode element = doc.ChildNodes[0];
 
-        int layerGene = 0;
+        int layerNumber = 0;
 
         foreach (XmlNode child in element.ChildNodes)
         {
             if (child.Name == "layer")
             {
-                int layerIndex = 1 + layerGene * LAYER_FREQ;
+                int layerIndex = 1 + layerNumber * LAYER_FREQ;
 
-                GameObject layerHolder = new GameObject("LAYER " + layerGene);
+                GameObject layerHolder = new GameObject("LAYER " + layerNumber);
                 Layer l = layerHolder.AddComponent<Layer>();
 
                 if (child.Attributes["FIXED"] != null)
@@ -68,18 +68,18 @@ public class Level : MonoBehaviour
 
                 m_arrLayers.Add(l);
 
-                float distanceToCenter = LAYER_DISTANCE[layerGene];
+                float distanceToCenter = LAYER_DISTANCE[layerNumber];
 
-                int layerCount = layerIndex * LAYER_START;
+                int elementCount = layerIndex * LAYER_START;
 
-                l.Init(distanceToCenter, m_prevDistanceToCenter, layerGene);
+                l.Init(distanceToCenter, m_prevDistanceToCenter, layerNumber);
                 m_prevDistanceToCenter = distanceToCenter;
 
                 l.transform.parent = transform;
 
-                int childGene = 0;
+                int elementNumber = 0;
 
-                GameObject temp = Resources.Load<GameObject>("colliders/layer" + (layerGene + 1));
+                GameObject temp = Resources.Load<GameObject>("colliders/layer" + (layerNumber + 1));
                 PolygonCollider2D polygonCollider = temp.GetComponent<PolygonCollider2D>();
 
                 foreach (XmlNode layerChild in child.ChildNodes)
@@ -88,7 +88,7 @@ public class Level : MonoBehaviour
                     {
                         if (layerChild.InnerText == "empty")
                         {
-                            childGene++;
+                            elementNumber++;
                         }
                         else
                         {
@@ -102,7 +102,7 @@ public class Level : MonoBehaviour
                             col = hold.AddComponent<PolygonCollider2D>();
                             col.points = polygonCollider.points;
 
-                            float angle = Mathf.PI / 2 - Mathf.PI / (layerCount / 2) * childGene;
+                            float angle = Mathf.PI / 2 - Mathf.PI / (elementCount / 2) * elementNumber;
                             float x = Mathf.Cos(angle) * distanceToCenter;
                             float y = Mathf.Sin(angle) * distanceToCenter;
 
@@ -125,13 +125,13 @@ public class Level : MonoBehaviour
 
                             m_arrElements.Add(le);
 
-                            le.Init(this, layerChild.InnerText, layerGene);
+                            le.Init(this, layerChild.InnerText, layerNumber);
 
-                            childGene++;
+                            elementNumber++;
                         }
                     }
                 }
-                layerGene++;
+                layerNumber++;
             }
         }
         LayerCount = m_arrLayers.Count;
