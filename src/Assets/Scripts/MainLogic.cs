@@ -71,7 +71,7 @@ public class MainLogic : MonoBehaviour
 	{
 		m_dimmer.Init( true, true );
 
-		if( global::Level.LevelIndex == 0 )
+		if( Level.LevelIndex == 0 )
 		{
 			CurrentState = GameState.Tutorial;
 			m_nextState = GameState.Build;
@@ -114,13 +114,13 @@ public class MainLogic : MonoBehaviour
 
 		if( CurrentState == GameState.Build )
 		{
-			if( global::Level.LevelIndex == 0 )
+			if( Level.LevelIndex == 0 )
 			{
 				CurrentState = GameState.Tutorial;
 				m_nextState = GameState.Play;
 				m_texTutorial = Resources.Load<Texture2D>("tutorials/firstplay");
 			}
-			else if( global::Level.LevelIndex == 1 )
+			else if( Level.LevelIndex == 1 )
 			{
 				CurrentState = GameState.Tutorial;
 				m_nextState = GameState.Play;
@@ -273,7 +273,7 @@ public class MainLogic : MonoBehaviour
 	{
 		SoundManager.GetInstance().PlaySound( "WinSound" );
 
-		TextAsset textAsset = Resources.Load<TextAsset>("levels/level" + (global::Level.LevelIndex + 1));
+		TextAsset textAsset = Resources.Load<TextAsset>("levels/level" + (Level.LevelIndex + 1));
 
 		if (textAsset != null)
 		{

@@ -38,7 +38,7 @@ public class SoundManager : MonoBehaviour
 	{
 		m_arrAudioSources = new List<AudioSource>();
 		
-		m_musicSource = gameObject.AddComponent<AudioSource>() as AudioSource;
+		m_musicSource = gameObject.AddComponent<AudioSource>();
 		
 		m_bMuted = PlayerPrefs.GetInt("MUTED", 0) == 1;
 		m_musicSource.volume= m_bMuted ? 0 : 100; 
@@ -156,7 +156,7 @@ public class SoundManager : MonoBehaviour
 		
 		if (theSource == null)
 		{
-			theSource = gameObject.AddComponent<AudioSource>() as AudioSource;
+			theSource = gameObject.AddComponent<AudioSource>();
 			m_arrAudioSources.Add(theSource);
 		}
 		
