@@ -98,7 +98,6 @@ public class GameOverlay : MonoBehaviour
         m_restartRect = new Rect(Screen.width - btnRightWidth * 1.2f, btnRightWidth * 0.05f, btnRightWidth, btnRightWidth * 0.35f);
         m_levelRect = new Rect(Screen.width - btnRightWidth * 1.2f, btnRightWidth * 0.40f, btnRightWidth, btnRightWidth * 0.35f);
 
-        float starWinWidth = Screen.width * .05f;
         m_starTextRect = new Rect(m_levelRect.xMin, m_levelRect.yMax * 1.02f, m_levelRect.width / 2f, btnRightWidth * .6f);
         m_starIconRect = new Rect(m_levelRect.xMin + m_levelRect.width / 2f, m_levelRect.yMax, m_levelRect.width / 2f, btnRightWidth * .6f);
 

@@ -32,8 +32,6 @@ public class GuiManager : GUI
 
         int shadowOffset = (int)(s_arrShadowMultipliers[shadowType] * ShadowOffset);
 
-        bool result = false;
-
         Rect shadow = new Rect(rect.x + shadowOffset, rect.y + shadowOffset, rect.width, rect.height);
 
         Color previousColor = GUI.color;
@@ -41,8 +39,7 @@ public class GuiManager : GUI
         GUI.Label(shadow, content, style);
         GUI.color = previousColor;
 
-        result = GUI.Button(rect, content, style);
-        return result;
+        return GUI.Button(rect, content, style);
     }
 
     public static void ShadowLabel(Rect rect, GUIContent content, GUIStyle style, ShadowType shadowType = ShadowType.Tiny)
@@ -66,8 +63,6 @@ public class GuiManager : GUI
 
     public static void DrawShadow(Rect rect, GUIContent content, GUIStyle style, Color txtColor, Color shadowColor, Vector2 direction)
     {
-        GUIStyle localStyle = style;
-
         // shadow style
         style.normal.textColor = shadowColor;
 
@@ -83,8 +78,6 @@ public class GuiManager : GUI
         rect.x -= direction.x;
         rect.y -= direction.y;
         GUI.Label(rect, content, style);
-
-        style = localStyle;
     }
 
     public static void DrawLayoutShadow(GUIContent content, GUIStyle style, Color txtColor, Color shadowColor, Vector2 direction, params GUILayoutOption[] options)

@@ -84,9 +84,7 @@ public class Layer : MonoBehaviour
     {
         if (!Fixed && Input.GetMouseButtonDown(0))
         {
-            bool isMouseIn = MouseIn();
-
-            if (isMouseIn)
+            if (MouseIn())
             {
                 RotateLayer();
             }

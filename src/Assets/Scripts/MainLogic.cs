@@ -211,8 +211,7 @@ public class MainLogic : MonoBehaviour
 	{
 		if( SelectedRobot != null && !m_bTurning )
 		{
-			var rigidbody = SelectedRobot.GetComponent<Rigidbody2D>();
-			rigidbody.isKinematic		= false;
+			SelectedRobot.GetComponent<Rigidbody2D>().isKinematic = false;
 			SelectedRobot.transform.position = new Vector3( 0, SelectedRobot.transform.position.y );
 			SelectedRobot.transform.rotation = Quaternion.Euler( Vector3.zero );
 
@@ -230,8 +229,7 @@ public class MainLogic : MonoBehaviour
 		{
 			if( other != SelectedRobot )
 			{
-				var rigidbody = other.GetComponent<Rigidbody2D>();
-				rigidbody.isKinematic = true;
+				other.GetComponent<Rigidbody2D>().isKinematic = true;
 			}
 		}
 
@@ -243,8 +241,8 @@ public class MainLogic : MonoBehaviour
 
 	private void UpdateCamera()
 	{
-		Vector3 position = Camera.main.transform.position;
-		float	fov		 = 5;
+		Vector3 position;
+		float	fov;
 
 		if(CurrentState == GameState.Play && SelectedRobot != null)
 		{
@@ -319,7 +317,6 @@ public class MainLogic : MonoBehaviour
 
 		if( CurrentState == GameState.Play )
 		{
-			CurrentState = GameState.Play;
 			Counter = START_COUNTER;
 			NextRobot();
 		}

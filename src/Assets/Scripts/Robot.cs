@@ -32,8 +32,7 @@ public class Robot : MonoBehaviour
 
 	void Awake()
 	{
-		var circles = GetComponents<CircleCollider2D>();
-		foreach( CircleCollider2D c in circles )
+		foreach( CircleCollider2D c in GetComponents<CircleCollider2D>() )
 		{
 			if( MainCollider == null || c.transform.position.y < MainCollider.transform.position.y )
 				MainCollider = c;
@@ -66,8 +65,7 @@ public class Robot : MonoBehaviour
 		SoundManager.GetInstance().PlaySound( "1PlayerFinish" );
 		m_bTeleporting	= true;
 
-		var circles = GetComponents<CircleCollider2D>();
-		foreach( CircleCollider2D c in circles )
+		foreach( CircleCollider2D c in GetComponents<CircleCollider2D>() )
 			c.enabled = false;
 	}
 
