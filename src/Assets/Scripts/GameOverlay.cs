@@ -49,7 +49,7 @@ public class GameOverlay : MonoBehaviour
     private Rect m_starTextRect;
     private Rect m_starIconRect;
 
-    private Robot.Polarity oldPolarity;
+    private Robot.Polarity m_oldPolarity;
     private float m_fPush = 0;
     private float m_fPushDirection = 1f;
     private bool m_bPushing = false;
@@ -160,9 +160,9 @@ public class GameOverlay : MonoBehaviour
     /// <param name="selectChar">Function delegate called when a robot is selected.</param>
     public void Draw(MainLogic.GameState state, Robot.Polarity polarity, int timeLeft, MainLogic.GenericCallback startPlaying, MainLogic.GenericCallback resumeTutorial, MainLogic.StringCallback exitGame, MainLogic.StringCallback selectChar, Texture2D tutorialTex)
     {
-        if (oldPolarity != polarity && !m_bPushing)
+        if (m_oldPolarity != polarity && !m_bPushing)
         {
-            oldPolarity = polarity;
+            m_oldPolarity = polarity;
             m_bPushing = true;
             m_fPushDirection = 1f;
         }
@@ -271,12 +271,12 @@ public class GameOverlay : MonoBehaviour
 
         //draw polarity selecting buttons
 
-        if (GUI.Button(oldPolarity == Robot.Polarity.Blue ? m_leftRect.Push(m_fPush) : m_leftRect, polarity == Robot.Polarity.Blue ? m_texBlue : m_texBluePressed, m_textStyle)) // draw 2 textures
+        if (GUI.Button(m_oldPolarity == Robot.Polarity.Blue ? m_leftRect.Push(m_fPush) : m_leftRect, polarity == Robot.Polarity.Blue ? m_texBlue : m_texBluePressed, m_textStyle)) // draw 2 textures
         {
             selectChar("blue");
         }
 
-        if (GUI.Button(oldPolarity == Robot.Polarity.Red ? m_rightRect.Push(m_fPush) : m_rightRect, polarity == Robot.Polarity.Red ? m_texRed : m_texRedPressed, m_textStyle)) // draw 2 textures
+        if (GUI.Button(m_oldPolarity == Robot.Polarity.Red ? m_rightRect.Push(m_fPush) : m_rightRect, polarity == Robot.Polarity.Red ? m_texRed : m_texRedPressed, m_textStyle)) // draw 2 textures
         {
             selectChar("red");
         }

@@ -75,16 +75,16 @@ public class LevelElement : MonoBehaviour
 		if( collider != null && collider.gameObject.name.Contains( "Robot" ))
 		{
 			// Get Robot Object
-			Robot _Robot = collider.gameObject.GetComponent<Robot>();
+			Robot robot = collider.gameObject.GetComponent<Robot>();
 			
 			// If not Robot's Main Collider (Box)
-			if( collider != _Robot.MainCollider )
+			if( collider != robot.MainCollider )
 			{
 				return;
 			}
 			
 			// If Element is Button and Polarity Matches
-			if( Type == "button" && (Polarity == _Robot.RobotPolarity || Polarity == Robot.Polarity.Any))
+			if( Type == "button" && (Polarity == robot.RobotPolarity || Polarity == Robot.Polarity.Any))
 			{
 				//Change sprite to its alternate
 				m_spriteRenderer.sprite = m_altSprite;

@@ -34,13 +34,13 @@ public class RollingBackground : MonoBehaviour
     private List<Background> m_arrBackgrounds;
     private List<ParallaxedBackground> m_arrParallaxedBackgrounds;
 
-    private float m_nRightScreenEdge;
+    private float m_fRightScreenEdge;
 
     public void Start()
     {
         m_arrParallaxedBackgrounds = new List<ParallaxedBackground>();
 
-        m_nRightScreenEdge = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, 0, 0)).x;
+        m_fRightScreenEdge = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, 0, 0)).x;
 
         m_arrBackgrounds = new List<Background>()
         {
