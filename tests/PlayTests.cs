@@ -56,7 +56,9 @@ public class PlayTests
 
         player = Play.ToBuild();
         Level.LevelIndex = 2;
-        Assert.Contains("button \"redpressed\"", player.Do("press Space", "wait"));
+        string screen = player.Do("press Space", "wait");
+        Assert.Contains("button \"blue\" ", screen);
+        Assert.Contains("button \"redpressed\"", screen);
     }
 
     [Fact]
